@@ -80,17 +80,17 @@ public class Friend : MonoBehaviour
     public void Explode(bool explodeLeft)
     {
         gm.am.Play("FriendDeath1");
-        GameObject yeet = Instantiate(bits, transform.position, new Quaternion());
-        Rigidbody2D[] fragments = yeet.GetComponentsInChildren<Rigidbody2D>();
+        GameObject spawnedBits = Instantiate(bits, transform.position, new Quaternion());
+        Rigidbody2D[] fragments = spawnedBits.GetComponentsInChildren<Rigidbody2D>();
         foreach (Rigidbody2D fragment in fragments)
         {
-            int neato = 1;
+            int direction = 1;
             if (!explodeLeft){
-                neato = -1;
+                direction = -1;
             }
-            // neato flips the x range, so fragments fly left when explodeLeft is true and right
+            // direction flips the x range, so fragments fly left when explodeLeft is true and right
             // otherwise. The vertical spread is the same either way.
-            fragment.AddForce(new Vector2(Random.Range(-60 * neato, 0), Random.Range(-30, 30)), ForceMode2D.Impulse);
+            fragment.AddForce(new Vector2(Random.Range(-60 * direction, 0), Random.Range(-30, 30)), ForceMode2D.Impulse);
         }
         Destroy(gameObject);
     }
@@ -98,8 +98,8 @@ public class Friend : MonoBehaviour
     public void Explode()
     {
         gm.am.Play("FriendDeath1");
-        GameObject yeet = Instantiate(bits, transform.position, new Quaternion());
-        Rigidbody2D[] fragments = yeet.GetComponentsInChildren<Rigidbody2D>();
+        GameObject spawnedBits = Instantiate(bits, transform.position, new Quaternion());
+        Rigidbody2D[] fragments = spawnedBits.GetComponentsInChildren<Rigidbody2D>();
         foreach (Rigidbody2D fragment in fragments)
         {
             fragment.AddForce(new Vector2(Random.Range(-60, 60), Random.Range(-60, 60)), ForceMode2D.Impulse);
