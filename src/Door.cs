@@ -76,8 +76,7 @@ public class Door : MonoBehaviour
         {
             for (int i = 0; i < requiredFriends; i++)
             {
-                Friend sacrifice = gm.UnregisterFriend(false);
-                sacrifices.Add(sacrifice);
+                sacrifices.Add(gm.UnregisterFriend(false));
             }
             state = DoorState.opening;
         }
